@@ -129,8 +129,7 @@ public class RateIt : MonoBehaviour {
 			{
 				_camera.audio.PlayOneShot(click);
 				_camera.SendMessage("ShowHide",true);
-				// The opened address is fixed and does not use the url field chosen by SetText.
-				Application.OpenURL("https://play.google.com/store/apps/details?id=com.sili.bili.lite");
+				Application.OpenURL(url);
 				
 				// -1 records that the player accepted; cancel stores 0 instead.
 				PlayerPrefs.SetInt("RateIt", -1);

@@ -42,6 +42,11 @@ namespace UnityEngine
                 go.keep = true;
         }
 
+        public static T[] FindObjectsOfType<T>() where T : Component
+        {
+            return Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>()).ToArray();
+        }
+
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
             return Engine.Clone((GameObject)original, position, rotation);
@@ -326,6 +331,8 @@ namespace UnityEngine
         /// Clears every scene object, timer, input and stored preference, as a fresh start of the player.
         public static void Reset()
         {
+            foreach (var go in objects)
+                go.destroyed = true;
             objects.Clear();
             destroyQueue.Clear();
             routines.Clear();
