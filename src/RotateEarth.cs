@@ -461,9 +461,10 @@ public class RotateEarth : MonoBehaviour {
 		if(klevel){
 		level.SetActive(false);
 		// GetComponentsInChildren also returns klevel's own transform, so klevel is re-enabled
-		// first. The path then appears one child at a time, 0.2 s apart.
+		// first. The pieces are hidden too, so the path then appears one child at a time, 0.2 s
+		// apart.
 		Transform[] ways = klevel.GetComponentsInChildren<Transform>();
-		klevel.SetActive(false);
+		foreach(Transform way in ways) way.gameObject.SetActive(false);
 		for(int i=0;i<ways.Length;i++)
 		{
 			ways[i].gameObject.SetActive(true);
@@ -488,7 +489,7 @@ public class RotateEarth : MonoBehaviour {
 			LatLon(level.transform.position);
 		}
 		Transform[] ways = klevel.GetComponentsInChildren<Transform>();
-		klevel.SetActive(false);
+		foreach(Transform way in ways) way.gameObject.SetActive(false);
 		for(int i=0;i<ways.Length;i++)
 		{
 			ways[i].gameObject.SetActive(true);
