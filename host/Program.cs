@@ -104,7 +104,7 @@ public static class Program
                 break;
             case "vars":
                 foreach (var f in typeof(GlobalVars).GetFields(BindingFlags.Public | BindingFlags.Static))
-                    Console.WriteLine("  " + f.Name + " = " + f.GetValue(null));
+                    Console.WriteLine("  " + f.Name + " = " + (f.GetValue(null) is UnityEngine.Object o && !o ? "null" : f.GetValue(null)));
                 break;
             default: Console.WriteLine("unknown command " + c[0]); break;
         }

@@ -1073,9 +1073,9 @@ public class PlayerMovementMotor : MonoBehaviour {
 				GlobalVars.pickedQar=String.Empty;
 				col.transform.parent.SendMessage("Activate",col.gameObject);
 			}
-			else if ( GlobalVars.pickedQar != null && GlobalVars.helpManager )
+			else if ( GlobalVars.pickedQar != String.Empty && GlobalVars.helpManager )
 				GlobalVars.helpManager.SendMessage("ShowText",new Vector2(18,100));
-			else if ( GlobalVars.pickedQar == null && GlobalVars.helpManager )
+			else if ( GlobalVars.pickedQar == String.Empty && GlobalVars.helpManager )
 				GlobalVars.helpManager.SendMessage("ShowText",new Vector2(19,100));
 		}	
 		else if ( col.name == "Door2Collider" ) 

@@ -16,6 +16,16 @@ public class UseButtonManager : MonoBehaviour
     }
     
     /// <summary>
+    /// The hero's use on this pick-up (PlayerMovementMotor sends Action to the object next to it).
+    /// </summary>
+    public virtual void Action()
+    {
+        qarObject = gameObject;
+        useButton = GameObject.Find("use").guiTexture;
+        StartCoroutine(PickUpQar());
+    }
+    
+    /// <summary>
     /// Pulls the current pick-up toward this object and shrinks it over 0.75 s, then destroys it
     /// after 1 s.
     /// </summary>

@@ -508,9 +508,22 @@ namespace UnityEngine
             return r;
         }
 
+        /// As in the engine, a script's exception is logged and the frame goes on.
+        static void Fault(Exception e, string where)
+        {
+            Print(e.GetType().Name + ": " + e.Message + " (in " + where + ")");
+        }
+
         static void Advance(Coroutine r)
         {
-            if (!r.routine.MoveNext())
+            bool more;
+            try { more = r.routine.MoveNext(); }
+            catch (Exception e)
+            {
+                Fault(e, r.owner.GetType().Name + " coroutine");
+                more = false;
+            }
+            if (!more)
             {
                 r.done = true;
                 return;
@@ -550,8 +563,8 @@ namespace UnityEngine
             try { return m.Invoke(b, args); }
             catch (TargetInvocationException e) when (e.InnerException != null)
             {
-                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-                throw;
+                Fault(e.InnerException, b.GetType().Name + "." + name);
+                return null;
             }
         }
 

@@ -55,9 +55,12 @@ namespace UnityEngine
 
         public bool IsPlaying(string name) { return states.Any(s => s.enabled && s.name == name); }
 
+        public AnimationClip clip;
+
+        /// Plays the default clip.
         public bool Play()
         {
-            return states.Count > 0 && Play(states[0].name);
+            return clip && Play(clip.name);
         }
 
         public bool Play(string name)

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
@@ -16,7 +17,20 @@ public abstract class Play
         Screen.height = 480;
         Application.systemLanguage = SystemLanguage.English;
         Scenes.mobile = false;
+        PlayerMovementMotor.setupPlayer = PlayerMovementMotor.jumping = PlayerMovementMotor.superHit = false;
+        PlayerMovementMotor.lastHit = 0;
+        PlayerMovementMotor.currentAnimState = null;
+        Sidescroll.extraX = 0;
     }
+
+    /// Chooses Bili on the menu, then plays the level until the walk-in is over.
+    protected static void Level(string level, params string[] args)
+    {
+        Program.Start(new[] { "SiliBili", "--pref", "silibili=Bili" }.Concat(args).ToArray());
+        Do("wait 0.1", "load " + level, "wait 6");
+    }
+
+    protected static Transform Hero { get { return PlayerMovementMotor._transform; } }
 
     protected static void Do(params string[] commands)
     {
