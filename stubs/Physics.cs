@@ -131,8 +131,12 @@ namespace UnityEngine
 
         internal static IEnumerable<Collider> Touching(Collider self)
         {
-            return Colliders().Where(c => c.gameObject != self.gameObject && !ignored.Contains((self, c))
-                && Vector3.Distance(c.center, self.center) < c.worldRadius + self.worldRadius);
+            return Colliders().Where(c => Overlap(self, c));
+        }
+
+        static bool Overlap(Collider a, Collider b)
+        {
+            return a.gameObject != b.gameObject && !ignored.Contains((a, b)) && Vector3.Distance(a.center, b.center) < a.worldRadius + b.worldRadius;
         }
 
         internal static void Reset()
@@ -160,7 +164,7 @@ namespace UnityEngine
             var now = new HashSet<(Collider, Collider)>();
             for (var i = 0; i < all.Count; i++)
                 for (var j = i + 1; j < all.Count; j++)
-                    if ((all[i].isTrigger || all[j].isTrigger) && Touching(all[i]).Contains(all[j]))
+                    if ((all[i].isTrigger || all[j].isTrigger) && Overlap(all[i], all[j]))
                         now.Add((all[i], all[j]));
             foreach (var (a, b) in now.Where(p => !touching.Contains(p)).ToList())
             {

@@ -150,7 +150,8 @@ public class LevelObjectTests : Play
         Assert.True(Find("Pusher1").animation.IsPlaying("Take 001"));
         Assert.InRange(Find("Pushers").audio.played.Count, 4, 5);
 
-        Find("Flowers").SendMessage("Wave");
+        Hero.position = new Vector3(12, 0, 7.5f);
+        Do("wait 0.1");
         Find("Flowers").SendMessage("Wave");
         Assert.Equal(4, Object.FindObjectsOfType<iTween>().Length);
         Do("wait 0.2");
