@@ -542,16 +542,23 @@ namespace UnityEngine
             return methods[(type, name, argc)] = found;
         }
 
-        static void Call(MonoBehaviour b, string name)
+        /// Calls a method by name; a coroutine method is started.
+        static void Call(MonoBehaviour b, string name, object arg = null, bool hasArg = false)
         {
-            if (Method(b.GetType(), name, 0) != null && Invoke(b, name, null, false) is IEnumerator routine)
+            if (Invoke(b, name, arg, hasArg) is IEnumerator routine)
                 b.StartCoroutine(routine);
         }
 
-        /// Calls a method by name; a coroutine method is started. Returns the method's result.
+        /// The method a call by name reaches: one taking the argument if given, else one taking none.
+        static MethodInfo Receiver(MonoBehaviour b, string name, bool hasArg)
+        {
+            return (hasArg ? Method(b.GetType(), name, 1) : null) ?? Method(b.GetType(), name, 0);
+        }
+
+        /// Calls a method by name and returns its result (null when it has none).
         internal static object Invoke(MonoBehaviour b, string name, object arg, bool hasArg)
         {
-            var m = (hasArg ? Method(b.GetType(), name, 1) : null) ?? Method(b.GetType(), name, 0);
+            var m = Receiver(b, name, hasArg);
             if (m == null)
                 return null;
             object[] args = null;
@@ -569,22 +576,20 @@ namespace UnityEngine
         }
 
         /// SendMessage: every behaviour of the object with that method gets it.
-        internal static bool Send(GameObject go, string name, object arg, bool hasArg, bool requireReceiver)
+        internal static void Send(GameObject go, string name, object arg, bool hasArg, bool requireReceiver)
         {
             if (go.destroyed || !go.activeInHierarchy)
-                return false;
+                return;
             var received = false;
             foreach (var b in go.components.OfType<MonoBehaviour>().ToList())
             {
-                if (b.destroyed || ((hasArg ? Method(b.GetType(), name, 1) : null) ?? Method(b.GetType(), name, 0)) == null)
+                if (b.destroyed || Receiver(b, name, hasArg) == null)
                     continue;
                 received = true;
-                if (Invoke(b, name, arg, hasArg) is IEnumerator routine)
-                    b.StartCoroutine(routine);
+                Call(b, name, arg, hasArg);
             }
             if (!received && requireReceiver)
                 Debug.Log("SendMessage " + name + " has no receiver!");
-            return received;
         }
 
         internal static GameObject Clone(GameObject original, Vector3 position, Quaternion rotation)

@@ -81,7 +81,6 @@ namespace UnityEngine
     {
         static readonly HashSet<(Collider, Collider)> ignored = new HashSet<(Collider, Collider)>();
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
-        internal static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
 
         public static void IgnoreCollision(Collider a, Collider b)
         {
@@ -89,13 +88,8 @@ namespace UnityEngine
             ignored.Add((b, a));
         }
 
-        public static void IgnoreLayerCollision(int a, int b, bool ignore)
-        {
-            if (ignore)
-                ignoredLayers.Add((a, b));
-            else
-                ignoredLayers.Remove((a, b));
-        }
+        /// Layers are not kept apart by these plain spheres, so there is nothing to switch.
+        public static void IgnoreLayerCollision(int a, int b, bool ignore) { }
 
         public static bool CheckSphere(Vector3 position, float radius, int layerMask)
         {
@@ -143,7 +137,6 @@ namespace UnityEngine
         {
             ignored.Clear();
             touching.Clear();
-            ignoredLayers.Clear();
         }
 
         /// Moves rigidbodies under gravity onto the ground plane, then sends trigger enter and exit.
