@@ -362,8 +362,8 @@ public class PlayerMovementMotor : MonoBehaviour {
 		
 		float distance=Vector3.Distance(_transform.position,playerInitPos.position);
 		Quaternion lookRot= new Quaternion();
-		// Stops within 1 unit of the start marker; the constant downward term keeps the controller
-		// pressed onto the ground while walking.
+		// Walks the way he turns until within 1 unit of the start marker; the constant downward term
+		// keeps the controller pressed onto the ground while walking.
 		while ( distance > 1 )
 		{
 			lookRot = Quaternion.LookRotation(playerInitPos.position-_transform.position);
@@ -372,7 +372,7 @@ public class PlayerMovementMotor : MonoBehaviour {
 			distance=Vector3.Distance(_transform.position,playerInitPos.position);
 			
 			animation.CrossFade("run");
-			controller.Move((moveDirection+new Vector3(0,-1,0))*Time.deltaTime*3);
+			controller.Move((_transform.forward+new Vector3(0,-1,0))*Time.deltaTime*3);
 			
 			yield return null;
 		}
@@ -784,7 +784,7 @@ public class PlayerMovementMotor : MonoBehaviour {
 			StartCoroutine(PowerHit());
 			superButton.enabled=false;
 		}
-		else if ( Input.GetKeyDown("x") ) 
+		else if ( Input.GetKeyDown("x") && useButton.enabled ) 
 			actionObject.SendMessage("Action");
 		else if ( Input.GetKeyDown("h") ) 
 			GetHitted(30);

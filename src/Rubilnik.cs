@@ -36,8 +36,8 @@ public class Rubilnik : MonoBehaviour {
 	
 	public virtual void Update () 
 	{
-		// The "r" key triggers the lever from anywhere, regardless of distance.
-		if(Input.GetKeyDown("r")) StartCoroutine(Action());
+		// The "r" key triggers the lever when the hero is within its distance.
+		if(Input.GetKeyDown("r") && Vector3.Distance(PlayerMovementMotor._transform.position,_transform.position)<=distance) StartCoroutine(Action());
 		
 		if(Mathf.Abs(GlobalVars.isSound-1)!=0 && audio.volume==0)
 			audio.volume = 1;

@@ -259,12 +259,12 @@ public class SiliBili : MonoBehaviour
             // through to the branches further down that start the level.
             if (sili.guiTexture.HitTest(Input.mousePosition) && selected != "Sili")
             {
-                // The scale is taken from the current size, which after a completed tween equals
-                // the stored base size.
-                iTween.ScaleTo(sili, sili.transform.localScale * 1.13f, 0.5f);
+                // The grown size is taken from the stored base size, even mid-tween.
+                iTween.ScaleTo(sili, siliScale * 1.13f, 0.5f);
                 iTween.ScaleTo(bili, biliScale, 0.5f);
 
                 selected = "Sili";
+                SetLanguage();
 
                 next.texture = snext;
                 var a = 0.5f;
@@ -281,10 +281,11 @@ public class SiliBili : MonoBehaviour
             }
             else if (bili.guiTexture.HitTest(Input.mousePosition) && selected != "Bili")
             {
-                iTween.ScaleTo(bili, bili.transform.localScale * 1.13f, 0.5f);
+                iTween.ScaleTo(bili, biliScale * 1.13f, 0.5f);
                 iTween.ScaleTo(sili, siliScale, 0.5f);
                     
                 selected = "Bili";
+                SetLanguage();
 
                 next.texture = bnext;
                 var a = 0.5f;

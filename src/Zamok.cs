@@ -42,8 +42,8 @@ public class Zamok : MonoBehaviour
     
     public virtual void Update()
     {
-        // The y key also starts the opening directly.
-        if (Input.GetKeyDown("y")) { StartCoroutine(Action()); }
+        // The y key also starts the opening when the hero is within its distance.
+        if (Input.GetKeyDown("y") && Vector3.Distance(PlayerMovementMotor._transform.position, _transform.position) <= distance) { StartCoroutine(Action()); }
         if (Mathf.Abs(GlobalVars.isSound - 1) != 0 && audio.volume == 0)
             audio.volume = 1;
         else
@@ -75,9 +75,10 @@ public class Zamok : MonoBehaviour
     
     public virtual IEnumerator Action()
     {
-        // Without the key nothing happens.
-        if (!GlobalVars.banali1)
+        // Without the key, or once opening, nothing happens.
+        if (!GlobalVars.banali1 || isOpen)
             yield break;
+        isOpen = true;
         if ((bool)flecha)
         {
             CancelInvoke();

@@ -49,6 +49,8 @@ public class LevelObjectTests : Play
     public void LeverTurnsSendsItsActionAndSpinsTheGears()
     {
         Level("Level12");
+        Do("key r", "wait 1");
+        Assert.False(GlobalVars.inAction);
         Hero.position = new Vector3(0, 0, 6);
         Do("wait 1");
         Assert.Equal(new Vector3(0, 2, 8), Find("Flecha(Clone)").transform.position);
@@ -66,6 +68,7 @@ public class LevelObjectTests : Play
     {
         Level("Level12");
         Find("Lever").GetComponent<Rubilnik>().oneTime = true;
+        Hero.position = new Vector3(0, 0, 6);
         Do("key r", "wait 6");
         var gear = Find("Gear1").transform.rotation;
         Do("key r", "wait 3");
@@ -84,11 +87,14 @@ public class LevelObjectTests : Play
 
         Hero.position = new Vector3(3, 0, 7.5f);
         Do("wait 0.1");
+        Hero.position = Vector3.zero;
+        Do("key y", "wait 0.1");
+        Assert.Null(Find("KeyModel"));
         Hero.position = new Vector3(6, 0, 6);
         Do("wait 0.3");
         Assert.True(Find("use").guiTexture.enabled);
-        Do("click use", "wait 2");
-        Assert.NotNull(Find("KeyModel"));
+        Do("click use", "key y", "wait 2");
+        Assert.Single(Find("Zamok").audio.played);
         Assert.True(GlobalVars.inAction);
         Assert.False(GlobalVars.banali1);
     }

@@ -75,6 +75,17 @@ public class LevelTests : Play
     }
 
     [Fact]
+    public void WalkInTurnsToAStartMarkerOffItsLine()
+    {
+        Program.Start("SiliBili", "--pref", "silibili=Bili");
+        Do("wait 0.1", "load Level12");
+        Find("PlayerInitPos").transform.position = new Vector3(-2, 0, 3);
+        Do("wait 8");
+        Assert.False(PlayerMovementMotor.setupPlayer);
+        Assert.InRange(Vector3.Distance(Hero.position, new Vector3(-2, 0, 3)), 0, 1);
+    }
+
+    [Fact]
     public void MoveJumpDoubleJumpAndLand()
     {
         Level("Level12", "--mobile");
