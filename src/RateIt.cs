@@ -42,8 +42,8 @@ public class RateIt : MonoBehaviour {
 	{
 		_camera = Camera.main.gameObject;
 		
-		float width = (float)Screen.width;
-		float height = (float)Screen.height;
+		float width = Screen.width;
+		float height = Screen.height;
 		// Aspect ratio times ten, truncated: 1280x800 gives 16, 854x480 gives 17, 800x480 gives
 		// 16.
 		int r = (int)(width/height * 10);

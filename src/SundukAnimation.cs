@@ -72,7 +72,7 @@ public class SundukAnimation : MonoBehaviour
             if (!flecha.activeSelf)
             {
                 flecha.SetActive(true);
-                if ((bool)GlobalVars.helpManager)
+                if (GlobalVars.helpManager)
                     GlobalVars.helpManager.SendMessage("ShowText", new Vector2(0, 10));
             }
         }

@@ -62,7 +62,7 @@ public class Zamok : MonoBehaviour
         {
             if (!flecha.activeSelf)
                 flecha.SetActive(true);
-            if ((bool)GlobalVars.helpManager)
+            if (GlobalVars.helpManager)
             {
                 if (!GlobalVars.banali1)
                     GlobalVars.helpManager.SendMessage("ShowText", new Vector2(1, 5));
@@ -78,7 +78,7 @@ public class Zamok : MonoBehaviour
         if (!GlobalVars.banali1 || isOpen)
             yield break;
         isOpen = true;
-        if ((bool)flecha)
+        if (flecha)
         {
             CancelInvoke();
             Destroy(flecha);
