@@ -1348,7 +1348,7 @@ public class PlayerMovementMotor : MonoBehaviour {
 	/* The ShowGold method. */
 	public void ShowGold () 
 	{
-		String coinStr=GlobalVars.coins+string.Empty;
+		String coinStr=GlobalVars.coins.ToString();
 		int maxNum=6;
 		goldText.text="<color='#F0A500'>";
 		goldText.text+="x ";

@@ -42,13 +42,12 @@ public class QarerManager : MonoBehaviour {
 		center = GameObject.Find("HolyFireCenter").transform;
 		
 		if(GlobalVars.loadingLevel == "Level11"){
-			var a = 0;
 			Destroy (Instantiate (Resources.Load ("Flecha"), center.position + new Vector3(0, 2,0), Quaternion.identity), 19f);
 			
 			qars = GameObject.Find("Qarer").GetComponentsInChildren<Transform>();
 			// Starts at 1 because GetComponentsInChildren also returns the parent "Qarer"
 			// transform at index 0.
-			for(a=1;a<qars.Length;a++)
+			for(int a=1;a<qars.Length;a++)
 			{
 				if(qars[a].name == "Qar4")
 					continue;

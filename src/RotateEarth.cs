@@ -81,9 +81,8 @@ public class RotateEarth : MonoBehaviour {
 		if(!GlobalVars.unlock)
 		{
 			AdMobAndroid.hideBanner(false);
-			float y;
 			Vector3 pos = pleca.position;
-			pos.y = y = -0.1f;
+			pos.y = -0.1f;
 			pleca.position = pos;
 		}
 		
@@ -92,17 +91,14 @@ public class RotateEarth : MonoBehaviour {
 		else 
 			GlobalVars.gameMode = true;
 		
-		float f;
 		Vector3 scale = back.transform.localScale;
-		scale.y = f = back.transform.localScale.y*GlobalVars.whFactor;
+		scale.y = back.transform.localScale.y*GlobalVars.whFactor;
 		back.transform.localScale = scale;
-		float s;
 		Vector3 scale1 = shop.transform.localScale;
-		scale1.y = s = shop.transform.localScale.y*GlobalVars.whFactor;
+		scale1.y = shop.transform.localScale.y*GlobalVars.whFactor;
 		shop.transform.localScale = scale1;
-		float t;
 		Vector3 scale2 = flag.transform.localScale;
-		scale2.y = t = flag.transform.localScale.y*GlobalVars.whFactor;
+		scale2.y = flag.transform.localScale.y*GlobalVars.whFactor;
 		flag.transform.localScale = scale2;
 		if(GlobalVars.planetName=="Jungull")
 		{
@@ -157,9 +153,8 @@ public class RotateEarth : MonoBehaviour {
 				}	
 				
 		gflag = flag.texture;	
-		float v;
 		Color color = flag.color;
-		color.a = v = 0.2f; 
+		color.a = 0.2f; 
 		flag.color = color;
 	}
 	
@@ -192,9 +187,8 @@ public class RotateEarth : MonoBehaviour {
 								isMoving = false;
 								LatLon(currentLastLevel.transform.position);
 								StartCoroutine(ShowPlay());
-								float u;
 								Color color = flag.color;
-								color.a = u = 0.2f; 
+								color.a = 0.2f; 
 								flag.color = color;
 								flag.texture = gflag;	
 							}
@@ -252,9 +246,8 @@ public class RotateEarth : MonoBehaviour {
 					StartCoroutine(ShowPlay());
 					if(currentLevel.name!=currentLastLevel.name)
 					{
-						float v;
 						Color color = flag.color;
-						color.a = v = 0.5f; 
+						color.a = 0.5f; 
 						flag.color = color;
 						if(GlobalVars.playerName=="Sili")
 							flag.texture = sflag;
@@ -305,9 +298,8 @@ public class RotateEarth : MonoBehaviour {
 					isKnopka = false;
 					isMoving =true;
 					HidePlay();
-					float v;
 					Color color = flag.color;
-					color.a = v = 0.5f; 
+					color.a = 0.5f; 
 					flag.color = color;
 					if(GlobalVars.playerName=="Sili")
 						flag.texture = sflag;
@@ -500,9 +492,8 @@ public class RotateEarth : MonoBehaviour {
 	
 	public virtual void ActiveFlag()
 	{
-		float v;
 		Color color = flag.color;
-		color.a = v = 0.5f; 
+		color.a = 0.5f; 
 		flag.color = color;
 		if(GlobalVars.playerName=="Sili")
 			flag.texture = sflag;

@@ -642,14 +642,12 @@ public class Sidescroll : MonoBehaviour {
   var t = 0.6f;
   while(t>0) {
     // Update vertically
-    var posNoZ = up.transform.position.y - Time.deltaTime*0.4f;
     var newPosUp = up.transform.position;
-    newPosUp.y = posNoZ;
+    newPosUp.y = up.transform.position.y - Time.deltaTime*0.4f;
     up.transform.position = newPosUp;
     
-    posNoZ = down.transform.position.y + Time.deltaTime*0.5f;
     var newPosDown = down.transform.position;
-    newPosDown.y = posNoZ;
+    newPosDown.y = down.transform.position.y + Time.deltaTime*0.5f;
     down.transform.position = newPosDown;
 
     t -= Time.deltaTime;
@@ -663,14 +661,12 @@ public class Sidescroll : MonoBehaviour {
   var t = 0.6f;
   while(t>0) {
     // Update vertically
-    var posNoZ = up.transform.position.y + Time.deltaTime*0.4f;
     var newPosUp = up.transform.position;
-    newPosUp.y = posNoZ;
+    newPosUp.y = up.transform.position.y + Time.deltaTime*0.4f;
     up.transform.position = newPosUp;
     
-    posNoZ = down.transform.position.y - Time.deltaTime*0.5f;
     var newPosDown = down.transform.position;
-    newPosDown.y = posNoZ;
+    newPosDown.y = down.transform.position.y - Time.deltaTime*0.5f;
     down.transform.position = newPosDown;
 
     t -= Time.deltaTime;

@@ -139,14 +139,12 @@ public class SiliBili : MonoBehaviour
 
         // Only the height is stretched by whFactor, making wider screens keep these buttons in
         // proportion.
-        var y = story.transform.localScale.y * GlobalVars.whFactor;
         var temp = story.transform.localScale;
-        temp.y = y;
+        temp.y = story.transform.localScale.y * GlobalVars.whFactor;
         story.transform.localScale = temp;
 
-        y = next.transform.localScale.y * GlobalVars.whFactor;
         temp = next.transform.localScale;
-        temp.y = y;
+        temp.y = next.transform.localScale.y * GlobalVars.whFactor;
         next.transform.localScale = temp;
 
         // Must run after selected is read, because the language button texture depends on which
@@ -156,15 +154,13 @@ public class SiliBili : MonoBehaviour
         if (selected == "Sili")
         {
             next.texture = snext;
-            var a = 0.5f;
             var col = next.color;
-            col.a = a;
+            col.a = 0.5f;
             next.color = col;
             sili.transform.localScale *= 1.13f;
             story.texture = sstory;
-            var a2 = 0.5f;
             var col2 = story.color;
-            col2.a = a2;
+            col2.a = 0.5f;
             story.color = col2;
             // Gear is loaded here as well as on Next, so GlobalVars is correct even if the level
             // starts by another path.
@@ -174,24 +170,21 @@ public class SiliBili : MonoBehaviour
         else if (selected == "Bili")
         {
             next.texture = bnext;
-            var a = 0.5f;
             var col = next.color;
-            col.a = a;
+            col.a = 0.5f;
             next.color = col;
             bili.transform.localScale *= 1.13f;
             story.texture = bstory;
-            var a2 = 0.5f;
             var col2 = story.color;
-            col2.a = a2;
+            col2.a = 0.5f;
             story.color = col2;
             GlobalVars.hammerName = PlayerPrefs.GetInt("BiliHammerEquip");
             GlobalVars.shieldName = PlayerPrefs.GetInt("BiliShieldEquip");
         }
         else
         {
-            var a = 0.2f;
             var col = next.color;
-            col.a = a;
+            col.a = 0.2f;
             next.color = col;
         }
 
@@ -267,14 +260,12 @@ public class SiliBili : MonoBehaviour
                 SetLanguage();
 
                 next.texture = snext;
-                var a = 0.5f;
                 var col = next.color;
-                col.a = a;
+                col.a = 0.5f;
                 next.color = col;
                 story.texture = sstory;
-                var a2 = 0.5f;
                 var col2 = story.color;
-                col2.a = a2;
+                col2.a = 0.5f;
                 story.color = col2;
 
                 audio.PlayOneShot(knopka);
@@ -288,14 +279,12 @@ public class SiliBili : MonoBehaviour
                 SetLanguage();
 
                 next.texture = bnext;
-                var a = 0.5f;
                 var col = next.color;
-                col.a = a;
+                col.a = 0.5f;
                 next.color = col;
                 story.texture = bstory;
-                var a2 = 0.5f;
                 var col2 = story.color;
-                col2.a = a2;
+                col2.a = 0.5f;
                 story.color = col2;
 
                 audio.PlayOneShot(knopka);

@@ -12,26 +12,23 @@ public class StoryText : MonoBehaviour
 
     public IEnumerator Start()
     {
-        var y = close.transform.localScale.y * GlobalVars.whFactor;
         var temp = close.transform.localScale;
-        temp.y = y;
+        temp.y = close.transform.localScale.y * GlobalVars.whFactor;
         close.transform.localScale = temp;
         
         // Without a stored hero the close button keeps its default texture and colour.
         if (GlobalVars.playerName == "Sili")
         {
             close.texture = sclose;
-            var a = 0.5f;
             var col = close.color;
-            col.a = a;
+            col.a = 0.5f;
             close.color = col;
         }
         else if (GlobalVars.playerName == "Bili")
         {
             close.texture = bclose;
-            var a = 0.5f;
             var col = close.color;
-            col.a = a;
+            col.a = 0.5f;
             close.color = col;
         }
 
@@ -79,10 +76,9 @@ public class StoryText : MonoBehaviour
             Quaternion.identity) as GameObject;
         story.transform.parent = transform;
 
-        var angle = 60;
         var rotation = story.transform.rotation;
         var temp = rotation.eulerAngles;
-        temp.x = angle;
+        temp.x = 60;
         rotation.eulerAngles = temp;
         story.transform.rotation = rotation;
         var textMesh = (TextMesh)story.GetComponent(typeof(TextMesh));
@@ -95,14 +91,12 @@ public class StoryText : MonoBehaviour
             if (story.transform.position.y > 2)
                 textMesh.text = string.Empty;
 
-            var pos = story.transform.position.y + Time.deltaTime * 0.2f; 
             var tempPos = story.transform.position;
-            tempPos.y = pos;
+            tempPos.y = story.transform.position.y + Time.deltaTime * 0.2f;
             story.transform.position = tempPos;
 
-            var zPos = story.transform.position.z + Time.deltaTime * 0.2f; 
             var zTempPos = story.transform.position;
-            zTempPos.z = zPos;
+            zTempPos.z = story.transform.position.z + Time.deltaTime * 0.2f;
             story.transform.position = zTempPos;
             
             yield return null;

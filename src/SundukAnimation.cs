@@ -116,11 +116,10 @@ public class SundukAnimation : MonoBehaviour
         animation.Play("open");
         lightBeams.emit = true;
         yield return new WaitForSeconds(1);
-        var rand = 0;
         GameObject kopek = null;
         // Integer Range excludes the upper bound: 4 or 5 of Kopek1, then 3–4, 2–3 and 1–2 of the
         // next types.
-        rand = UnityEngine.Random.Range(4, 6);
+        var rand = UnityEngine.Random.Range(4, 6);
         int i = 0;
         while (i < rand)
         {

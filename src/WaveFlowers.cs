@@ -27,11 +27,9 @@ public class WaveFlowers : MonoBehaviour
     public virtual void Wave()
     {
         // Calls within delay seconds of the last wave are ignored.
-        if (!(Time.time - lastWaveTime <= delay))
+        if (Time.time - lastWaveTime > delay)
         {
-            int i = 0;
-            var flowerArray = flowers;
-            for (int length = ((Array)flowerArray).Length; i < length; i++)
+            for (int i = 0; i < flowers.Length; i++)
             {
                 // Each flower gets its own duration factor between 0.5 and 2, so time 1 gives
                 // 0.5–2 s.
@@ -43,7 +41,7 @@ public class WaveFlowers : MonoBehaviour
                     // separate punches.
                     set.Add("x", 90 * amplitud);
                     set.Add("time", time * power);
-                    iTween.PunchRotation(flowerArray[i].gameObject,set);
+                    iTween.PunchRotation(flowers[i].gameObject,set);
                 }
 
                 if (y)
@@ -51,7 +49,7 @@ public class WaveFlowers : MonoBehaviour
                     var set = new Hash();
                     set.Add("y", 90 * amplitud);
                     set.Add("time", time * power);
-                    iTween.PunchRotation(flowerArray[i].gameObject,set);
+                    iTween.PunchRotation(flowers[i].gameObject,set);
                 }
 
                 if (z)
@@ -59,7 +57,7 @@ public class WaveFlowers : MonoBehaviour
                     var set = new Hash();
                     set.Add("z", 90 * amplitud);
                     set.Add("time", time * power);
-                    iTween.PunchRotation(flowerArray[i].gameObject,set);
+                    iTween.PunchRotation(flowers[i].gameObject,set);
                 }
             }
 
