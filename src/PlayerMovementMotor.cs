@@ -808,30 +808,30 @@ public class PlayerMovementMotor : MonoBehaviour {
 	/* The PlayerTouchControl method. */
 	public void PlayerTouchControl () 
 	{
-		Touch myMultiTouches;
+		Touch touch;
 
 		for ( int count = 0 ; count < Input.touchCount; count++ ) 
 		{
-			myMultiTouches = Input.GetTouch(count);
+			touch = Input.GetTouch(count);
 			
-			if( myMultiTouches.phase == TouchPhase.Began ) 
+			if( touch.phase == TouchPhase.Began ) 
 			{
-				if ( hitButton.HitTest(myMultiTouches.position) ) 
+				if ( hitButton.HitTest(touch.position) ) 
 					StartCoroutine(Hit());
-				else if ( jumpButton.HitTest(myMultiTouches.position) ) 
+				else if ( jumpButton.HitTest(touch.position) ) 
 					Jump();
-				else if( useButton.enabled && useButton.HitTest(myMultiTouches.position) ) 
+				else if( useButton.enabled && useButton.HitTest(touch.position) ) 
 				{
 					actionObject.SendMessage("Action");
 					useButton.enabled=false;
 				}
-				else if( superButton.enabled && superButton.HitTest(myMultiTouches.position) ) 
+				else if( superButton.enabled && superButton.HitTest(touch.position) ) 
 				{
 					superHit=false;
 					StartCoroutine(PowerHit());
 					superButton.enabled=false;
 				}
-				else if ( pausa != null  && pausa.HitTest(myMultiTouches.position) ) 
+				else if ( pausa != null  && pausa.HitTest(touch.position) ) 
 				{
 					if ( GlobalVars.playerName == "Sili" )
 						pausaObj=(GameObject)Instantiate(Resources.Load("PausaSili"),new Vector3(0,-1,0),Quaternion.identity);

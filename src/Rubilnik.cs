@@ -65,7 +65,7 @@ public class Rubilnik : MonoBehaviour {
 		audio.Play();
 		yield return new WaitForSeconds(0.5f);
 		if(!oneTime)
-			iTween.RotateTo(rubilnik,new Vector3(0,0,0),1);
+			iTween.RotateTo(rubilnik,Vector3.zero,1);
 		if(actionObject)// функция нажата и жива
 		{
 			// With an argument, the message name is the action string; without one, "Action" is
